@@ -86,6 +86,7 @@ namespace GalviVio
         public void CreateQuantitiesBySheetForm()
         {
             QuantitiesBySheetForm quantitiesBySheetForm = new QuantitiesBySheetForm(DefaultAecMergeFilePath);
+            _sheetPalette = quantitiesBySheetForm.quantitiesBySheetPalette;
             quantitiesBySheetForm.ShowDialog();
         }
 
