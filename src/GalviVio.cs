@@ -146,7 +146,7 @@ namespace GalviVio
         /// Collects every tagged object that passes the alignment, type and, for "AdhocReport",
         /// station and offset filters, loads its pay items and computes quantities into
         /// quantityTakeoffData. The transaction is always aborted, so nothing in the drawing
-        /// changes even though objects are opened ForWrite.
+        /// changes.
         /// </summary>
         public static void ComputeQuantityTakeoff(PaletteData paletteData, QuantityTakeoffData quantityTakeoffData, string outputType, List<string> selectedPayItemIds, string aecMergeFilePath)
         {
@@ -175,9 +175,8 @@ namespace GalviVio
                         //Get the Baseline(Reference) Alignment
                         if (paletteData.BaselineAlignmentData != null)
                         {
-                            // baselineAlignment stays null for "<None>" or an unknown name, but
-                            // the filters below read baselineAlignment.Name; the resulting
-                            // exception is caught by the outer handler and shown in a message box.
+                            // baselineAlignment stays null for "<None>" or an unknown name; the
+                            // filters below then find no object on it.
                             baselineAlignment = Utilities.GetAlignmentByName(paletteData.BaselineAlignmentData.Name);
                         }
 
@@ -195,7 +194,7 @@ namespace GalviVio
                             foreach (ObjectId objId in objectIdsWithPayItemData)
                             {
                                 QuantityTakeoffObjectData quantityTakeoffObjectData = new QuantityTakeoffObjectData();
-                                DBObject acadObj = tr.GetObject(objId, OpenMode.ForWrite);
+                                DBObject acadObj = tr.GetObject(objId, OpenMode.ForRead);
                                 quantityTakeoffObjectData.ObjectId = objId;
                                 quantityTakeoffObjectData.ObjectType = acadObj.GetType();
                                 quantityTakeoffObjectData.ObjectTypeName = acadObj.GetType().Name;
@@ -213,7 +212,7 @@ namespace GalviVio
                                 {
                                     if (paletteData.IncludeEntityManagerObjects)
                                     {
-                                        if (quantityTakeoffObjectData.EntityManagerData.AlignmentName != baselineAlignment.Name)
+                                        if (quantityTakeoffObjectData.EntityManagerData.AlignmentName != baselineAlignment?.Name)
                                         {
                                             if (!string.IsNullOrWhiteSpace(quantityTakeoffObjectData.EntityManagerData.AlignmentName) && quantityTakeoffObjectData.EntityManagerData.AlignmentName.ToUpper() != "<NONE>") { continue; }
                                             if (!paletteData.IncludeNonAlignmentAssociatedObjects) { continue; }
@@ -229,13 +228,13 @@ namespace GalviVio
                                 {
                                     // Drainage objects are matched through the reflected
                                     // RefAlignmentName property; a type without that property
-                                    // throws here.
+                                    // counts as on no alignment.
                                     if (paletteData.IncludeDrainageObjects)
                                     {
                                         Autodesk.Civil.DatabaseServices.Entity civilModelObject = acadObj as Autodesk.Civil.DatabaseServices.Entity;
                                         if (civilModelObject != null)
                                         {
-                                            if (civilModelObject.GetType().GetProperty("RefAlignmentName").GetValue(civilModelObject).ToString() != baselineAlignment.Name)
+                                            if (Convert.ToString(civilModelObject.GetType().GetProperty("RefAlignmentName")?.GetValue(civilModelObject)) != baselineAlignment?.Name)
                                             {
                                                 if (string.IsNullOrWhiteSpace(quantityTakeoffObjectData.EntityManagerData.AlignmentName) && !paletteData.IncludeNonAlignmentAssociatedObjects) { continue; }
                                             }
@@ -300,7 +299,8 @@ namespace GalviVio
                                             }
                                             catch (System.Exception)
                                             {
-
+                                                isWithinStationOffsetRange = false;
+                                                break;
                                             }
 
                                         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using GalviVio.Data_Classes;
 using Xunit;
 
@@ -22,11 +23,15 @@ namespace GalviVio.Tests
             return paletteData;
         }
 
-        static List<QuantityTakeoffObjectData> Run(PaletteData paletteData, string outputType, string aecMergeFilePath = null)
+        static List<QuantityTakeoffObjectData> Run(PaletteData paletteData, string outputType, string aecMergeFilePath = null, string drawing = "SampleDrawing.xml")
         {
-            SampleDrawing.Open();
+            SampleDrawing.Open(drawing);
             QuantityTakeoffData quantityTakeoffData = new QuantityTakeoffData();
+            // A fault ends the run in an error box; closing it lets the test fail instead of waiting.
+            EventHandler closeErrorBox = (sender, e) => System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "ComputeQuantityTakeoff")?.Close();
+            System.Windows.Forms.Application.Idle += closeErrorBox;
             GalviVio.ComputeQuantityTakeoff(paletteData, quantityTakeoffData, outputType, null, aecMergeFilePath ?? GalviVio.DefaultAecMergeFilePath);
+            System.Windows.Forms.Application.Idle -= closeErrorBox;
             return quantityTakeoffData.QuantityTakeoffObjectsList;
         }
 
@@ -54,6 +59,31 @@ namespace GalviVio.Tests
             Assert.Equal(new[] { "5", "7", "8", "14" }, objects.Select(o => o.ObjectHandle));
             QuantityTakeoffObjectData sod = objects[0];
             Assert.Equal(new[] { 1100.0, 1200.0, -10.0, -40.0 }, new[] { sod.MinStation, sod.MaxStation, sod.MinOffset, sod.MaxOffset });
+
+            // South of CL SIDE ST a point has no station on it, so only its barrier and pipe are inside.
+            window.BaselineAlignmentData = new AlignmentData { Name = "CL SIDE ST" };
+            window.StartingStation = 0;
+            window.OffsetLeft = window.OffsetRight = 1000;
+            Assert.Equal(new[] { "6", "12" }, Run(window, "AdhocReport").Select(o => o.ObjectHandle));
+        }
+
+        [Fact]
+        public void ANoneBaselineTakesOffTheObjectsTiedToNoAlignment()
+        {
+            PaletteData paletteData = WithFlags(new PaletteData(), false, true, true, true);
+            paletteData.BaselineAlignmentData = new AlignmentData { Name = "<None>" };
+
+            Assert.Equal(new[] { "7", "8", "10", "11", "12" }, Run(paletteData, "SummaryTable").Select(o => o.ObjectHandle));
+        }
+
+        [Fact]
+        public void ATaggedCivilObjectWithoutAnAlignmentReferenceIsTiedToNoAlignment()
+        {
+            string drawing = Path.GetTempFileName();
+            File.WriteAllText(drawing, "<Drawing><Alignment Name=\"CL MAIN ST\" StartingStation=\"0\" Points=\"0,0 100,0\"><XData App=\"PELTELINPayItems\"><Value Code=\"1000\">0570 1 2</Value></XData></Alignment></Drawing>");
+
+            Assert.Empty(Run(WithFlags(new PaletteData(), false, false, false, true), "SummaryTable", null, drawing));
+            Assert.Single(Run(WithFlags(new PaletteData(), false, false, true, true), "SummaryTable", null, drawing));
         }
 
         [Fact]

@@ -16,10 +16,10 @@ namespace GalviVio.Tests
     {
         internal static readonly string Folder = Path.GetDirectoryName(typeof(SampleDrawing).Assembly.Location);
 
-        internal static Document Open()
+        internal static Document Open(string drawing = "SampleDrawing.xml")
         {
             Host.Load(typeof(GalviVio).Assembly.Location);
-            return Application.DocumentManager.Open(Path.Combine(Folder, "SampleDrawing.xml"));
+            return Application.DocumentManager.Open(Path.Combine(Folder, drawing));
         }
     }
 }
