@@ -297,8 +297,8 @@ namespace GalviVio
 
         /// <summary>
         /// Writes one quoted row per summary line whose pay item is in the table definition, in
-        /// list order, with no header row. Field values are not escaped, so a double quote inside a
-        /// description ends up unbalanced in the output. Any existing file is overwritten.
+        /// list order, with no header row. A double quote inside a description is doubled. Any
+        /// existing file is overwritten.
         /// </summary>
         internal static void CreateCSVFile(List<PELTELIN.CADD.Reports.SummaryTableData> summaryTableDataList, PELTELIN.CADD.Reports.SummaryTableDefinitionData summaryTableDefinitionData, string csvOutputFilePath)
         {
@@ -309,7 +309,7 @@ namespace GalviVio
                 if (summaryTableDefinitionData.PayItemIdsList.Contains(stdl.PayItemNumber))
                 {
                     csv.AppendLine(string.Format("\"{0}\",\"{1}\",\"{2}\",\"{3}\",\"{4}\",\"{5}\",\"{6}\"",
-                        stdl.PayItemNumber, stdl.PayItemDescription, stdl.BeginStation, stdl.EndStation, stdl.Side, stdl.UnitOfMeasure,
+                        stdl.PayItemNumber, stdl.PayItemDescription?.Replace("\"", "\"\""), stdl.BeginStation, stdl.EndStation, stdl.Side, stdl.UnitOfMeasure,
                         stdl.QuantityP));
                 }
             }
@@ -330,7 +330,7 @@ namespace GalviVio
                 if (expandedSummaryTableDefinitionData.PayItemIdsList.Contains(stdl.PayItemNumber))
                 {
                     csv.AppendLine(string.Format("\"{0}\",\"{1}\",\"{2}\",\"{3}\",\"{4}\",\"{5}\",\"{6}\"",
-                        stdl.PayItemNumber, stdl.PayItemDescription, stdl.BeginStation, stdl.EndStation, stdl.Side, stdl.UnitOfMeasure,
+                        stdl.PayItemNumber, stdl.PayItemDescription?.Replace("\"", "\"\""), stdl.BeginStation, stdl.EndStation, stdl.Side, stdl.UnitOfMeasure,
                         stdl.QuantityP));
                 }
             }

@@ -67,8 +67,8 @@ namespace GalviVio.Tests
             Assert.Equal(new[]
             {
                 "\"0570 1 2\",\"PERFORMANCE TURF, SOD\",\"11+00.00\",\"12+00.00\",\"40.00 LT - 10.00 LT\",\"SY\",\"500.00\"",
-                "\"0430 175 118\",\"PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18 IN\",\"10+00.00\",\"11+20.00\",\"30.00 RT - 30.00 RT\",\"LF\",\"120.00\"",
-                "\"0430 175 118\",\"PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18 IN\",\"12+70.00\",\"12+70.00\",\"250.00 LT - 150.00 LT\",\"LF\",\"100.00\""
+                "\"0430 175 118\",\"PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18\"\"\",\"10+00.00\",\"11+20.00\",\"30.00 RT - 30.00 RT\",\"LF\",\"120.00\"",
+                "\"0430 175 118\",\"PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18\"\"\",\"12+70.00\",\"12+70.00\",\"250.00 LT - 150.00 LT\",\"LF\",\"100.00\""
             }, File.ReadAllLines(csvFile));
         }
 
@@ -89,7 +89,7 @@ namespace GalviVio.Tests
                 "VF - 1|0570 1 2|PERFORMANCE TURF, SOD|11+00.00|12+00.00|10.00 LT - 40.00 LT|SY|500.00",
                 "VF - 1|0104 10 3|SEDIMENT BARRIER|13+00.00|14+00.00|20.00 RT - 20.00 RT|LF|100.00",
                 "VF - 1|0700 1 11|SINGLE POST SIGN, GROUND MOUNT|11+50.00|11+50.00|20.00 RT - 20.00 RT|AS|18.00",
-                "VF - 1|0430 175 118|PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18 IN|10+00.00|11+20.00|30.00 RT - 30.00 RT|LF|120.00",
+                "VF - 1|0430 175 118|PIPE CULVERT, OPTIONAL MATERIAL, ROUND, 18\"|10+00.00|11+20.00|30.00 RT - 30.00 RT|LF|120.00",
                 "VF - 1|0425 1 521|INLETS, DITCH BOTTOM, TYPE C|11+20.00|11+20.00|30.00 RT - 30.00 RT|EA|1.00",
                 "VF - 1|9999 9 99||10+20.00|10+80.00|5.00 LT - 5.00 LT||0.00",
                 "VF - 2|0522 1|CONCRETE SIDEWALK, 4 IN THICK|14+20.00|14+80.00|10.00 RT - 16.00 RT|SY|45.00"
