@@ -78,7 +78,9 @@ namespace GalviVio
             TakeoffManagerPaletteSet.Visible = true;
 
             //Subscribe to DocumentActivated Event
+            Application.DocumentManager.DocumentActivated -= DocumentActivatedEventHandler;
             Application.DocumentManager.DocumentActivated += DocumentActivatedEventHandler;
+            Application.DocumentManager.DocumentToBeDestroyed -= DocumentToBeDestroyedEventHandler;
             Application.DocumentManager.DocumentToBeDestroyed += DocumentToBeDestroyedEventHandler;
         }
 
@@ -88,6 +90,7 @@ namespace GalviVio
             QuantitiesBySheetForm quantitiesBySheetForm = new QuantitiesBySheetForm(DefaultAecMergeFilePath);
             _sheetPalette = quantitiesBySheetForm.quantitiesBySheetPalette;
             quantitiesBySheetForm.ShowDialog();
+            quantitiesBySheetForm.Dispose();
         }
 
         /// <summary>

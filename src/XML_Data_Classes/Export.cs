@@ -94,7 +94,7 @@ namespace GalviVio.XML_Data_Classes
         /// import root; it pairs a namespace with a schema file name separated by a space.
         /// </summary>
         [System.Xml.Serialization.XmlAttribute("schemaLocation", Namespace = "http://www.w3.org/2001/XMLSchema-instance")]
-        public string XsiSchemaLocation = "http://www.aecxml.org/schemas/infra aecXML_infra_v33.xsd";
+        public string XsiSchemaLocation = "http://www.aecxml.org/schemas/infra/v33-20020509 aecXML_infra_v33.xsd";
     }
 
     public class ProjectOverview
