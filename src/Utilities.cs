@@ -234,9 +234,7 @@ namespace GalviVio
 
             double station = Convert.ToDouble(stationValue);
             double decimalValue = Convert.ToDouble(stationDecimal);
-            double retValue = (station * 100) + decimalValue;
-            
-            return retValue;
+            return (station * 100) + decimalValue;
         }
 
         internal static string ConvertDoubleToStationFormat(double stationValue)
@@ -249,9 +247,7 @@ namespace GalviVio
             int station = (int)tempValue / 100;
             double decimals = tempValue % 100;
 
-            string retValue = station.ToString("###0") + "+" + decimals.ToString("00.00") + "'";
-
-            return retValue;
+            return station.ToString("###0") + "+" + decimals.ToString("00.00") + "'";
         }
 
         /// <summary>
@@ -265,14 +261,12 @@ namespace GalviVio
             int station = (int)tempValue / 100;
             double decimals = tempValue % 100;
 
-            string retValue = station.ToString("###0") + "+" + decimals.ToString("00.00");
-            
-            return retValue;
+            return station.ToString("###0") + "+" + decimals.ToString("00.00");
         }
 
         /// <summary>
         /// Positive offsets are right of the alignment and negative ones left, so -5.5 becomes
-        /// "5.50 RT" with the sign dropped and the side shown as "LT". Zero gives ".00 LT/RT",
+        /// "5.50 LT", the sign dropped and the side shown instead. Zero gives ".00 LT/RT",
         /// because the "#" placeholder leaves out the leading zero.
         /// </summary>
         internal static string ConvertDoubleToOffsetFormat(double offsetValue)
