@@ -488,9 +488,7 @@ namespace GalviVio
                                                                           .Replace("QF", payItemData.ComputeMethodData.QuantityFactor)
                                                                           .Replace("SQRT", "Sqrt"));
 
-                        double quantity = Convert.ToDouble(e.Evaluate());
-
-                        payItemData.ComputedQuantity = quantity;
+                        payItemData.ComputedQuantity = Convert.ToDouble(e.Evaluate());
                     }
                 }
             }
